@@ -203,7 +203,7 @@ public class AI : MonoBehaviour
 
             Point[] points = GetPoints();
 
-            if (sphere.sizeMode == Sphere.SphereSizeMode.Shrunked) {
+            if (sphere.sizeMode == SizeMode.None) {
                 foreach (Point point in points)
                     if (point.Mode == PointMode.KeepOrbit)
                         point.UpgradeSphere(sphere);

@@ -1,0 +1,4 @@
+public static class GameTags
+{
+    public const string Sphere = "Sphere";
+}

@@ -1,0 +1,2 @@
+// The movement part that RotableObject and RandomMover call Mover is SceneElementBase.
+global using Mover = SceneElementBase;

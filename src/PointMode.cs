@@ -1,0 +1,8 @@
+public enum PointMode
+{
+    KeepOrbit,
+    Move,
+    Attack,
+    Upgrade,
+    Dead
+}

@@ -1,0 +1,6 @@
+public enum TMode
+{
+    None,
+    Zoom,
+    Move
+}

@@ -1,0 +1,11 @@
+public enum TutorMode
+{
+    Start,
+    MoveScreen,
+    Zoom,
+    Select,
+    Move,
+    Conquer,
+    Upgrade,
+    SphereMove
+}
