@@ -45,11 +45,14 @@ public class ObjectSpawner : MonoBehaviour
     }
 
     /// <summary>
-    /// A new point of this owner, on this spawner's layer, orbiting its sphere.
+    /// A new point of this owner, on this spawner's layer, orbiting its sphere: it appears on the
+    /// orbit, outside the sphere, so that the sphere sees it arrive when it flies back in.
     /// </summary>
     public Point Spawn()
     {
-        Point point = ((GameObject)Instantiate(Prefab, transform.position, Quaternion.identity)).GetComponent<Point>();
+        float angle = Random.Range(0f, 2 * Mathf.PI);
+        Vector3 onOrbit = new Vector3(Mathf.Cos(angle), Mathf.Sin(angle), 0) * GetComponent<Sphere>().OrbitDistance;
+        Point point = ((GameObject)Instantiate(Prefab, transform.position + onOrbit, Quaternion.identity)).GetComponent<Point>();
         point.Owner = Owner;
         point.Spawner = this;
         point.LayerNumber = LayerIndex(Layer.value);

@@ -1,0 +1,17 @@
+// The start: builds the scenes, loads the one named on the command line (default "splash") and
+// plays it from the device's input, one command a line on standard input.
+using System;
+using UnityEngine;
+
+public static class Program
+{
+    public static void Main(string[] args)
+    {
+        Scenes.Register();
+        Host.Load(args.Length > 0 ? args[0] : "splash");
+        var device = new Device(Console.Out);
+        string line;
+        while (!Host.QuitRequested && (line = Console.ReadLine()) != null)
+            device.Run(line);
+    }
+}
