@@ -1,0 +1,39 @@
+// Loads the scenes of example/ as a fresh run would find them, and finds what the tests look at.
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public static class Play
+{
+    public static Device Load(string scene)
+    {
+        Scenes.Register();
+        PlayerPrefs.DeleteAll();
+        Time.timeScale = 1;
+        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        Host.Load(scene);
+        Host.Events.Clear();
+        var device = new Device(new StringWriter());
+        device.Step();
+        return device;
+    }
+
+    public static T Find<T>(string name) where T : Component
+    {
+        return Host.LiveObjects.Where(go => go.name == name).Select(go => go.GetComponent<T>()).First(c => c != null);
+    }
+
+    public static Point[] Points(int owner)
+    {
+        return GameMaster.Instance.Points.Where(p => p != null && p.Owner == owner).ToArray();
+    }
+
+    /// <summary>A world position as the device's screen pixel.</summary>
+    public static Vector3 Pixel(Vector3 world)
+    {
+        return Camera.main.WorldToScreenPoint(world);
+    }
+}
