@@ -4,6 +4,41 @@ using Xunit;
 
 public class PlayLevelTests
 {
+    private static void SelectAround(Device device, Vector3 centre, float half = 4)
+    {
+        var corner = Play.Pixel(centre + new Vector3(-half, -half, 0));
+        var across = Play.Pixel(centre + new Vector3(half, half, 0));
+        device.Drag(corner.x, corner.y, across.x, across.y);
+    }
+
+    private static void Tap(Device device, Vector3 world)
+    {
+        var pixel = Play.Pixel(world);
+        device.Tap(pixel.x, pixel.y);
+    }
+
+    [Fact]
+    public void SpawnedPointsOrbitTheirSphereUpToItsMaximum()
+    {
+        var device = Play.Load("level1");
+        var player = Play.Find<Sphere>("player sphere");
+        device.Wait(35);
+
+        var points = player.GetPoints();
+        Assert.Equal(30, points.Length);
+        Assert.All(points, p => Assert.Equal(PointMode.KeepOrbit, p.Mode));
+        Assert.All(points, p => Assert.InRange(Vector3.Distance(p.transform.position, player.transform.position), 2.5f, 3.5f));
+    }
+
+    [Fact]
+    public void TheOwnersCapStopsSpawning()
+    {
+        var device = Play.Load("level1");
+        GameMaster.Instance.MaxPointsAtScene = 5;
+        device.Wait(10);
+        Assert.Equal(5, Play.Points(1).Length);
+    }
+
     [Fact]
     public void DraggedPointsSentAtNeutralSphereCostItHp()
     {
@@ -11,16 +46,118 @@ public class PlayLevelTests
         device.Wait(15);
         var player = Play.Find<Sphere>("player sphere");
         var neutral = Play.Find<Sphere>("neutral sphere");
-        var corner = Play.Pixel(player.transform.position + new Vector3(-4, -4, 0));
-        var across = Play.Pixel(player.transform.position + new Vector3(4, 4, 0));
-        device.Drag(corner.x, corner.y, across.x, across.y);
+        SelectAround(device, player.transform.position);
         int selected = Selector.Instance.selectedPoints.Count;
         Assert.True(selected >= 10, "selected " + selected);
+        Assert.All(Selector.Instance.selectedPoints, p => Assert.Equal(5, p.PointRendererTransform.localScale.x));
 
-        var target = Play.Pixel(neutral.transform.position);
-        device.Tap(target.x, target.y);
+        Tap(device, neutral.transform.position);
         device.Wait(5);
 
         Assert.Equal(30 - selected, neutral.Hp);
+    }
+
+    [Fact]
+    public void ATapOnEmptyGroundSendsTheSelectedPointsThere()
+    {
+        var device = Play.Load("level1");
+        device.Wait(10);
+        var player = Play.Find<Sphere>("player sphere");
+        SelectAround(device, player.transform.position);
+        var moved = Selector.Instance.selectedPoints.ToArray();
+
+        var spot = new Vector3(-15, 12, 0);
+        Tap(device, spot);
+        device.Wait(6);
+
+        Assert.Empty(Selector.Instance.selectedPoints);
+        Assert.All(moved, p => Assert.InRange(Vector3.Distance(p.transform.position, spot), 0f, 1.2f));
+        Assert.All(moved, p => Assert.Equal(PointMode.Move, p.Mode));
+    }
+
+    [Fact]
+    public void PointsOfDifferentOwnersDestroyEachOther()
+    {
+        var device = Play.Load("level1");
+        device.Wait(3);
+        var mine = Play.Points(1)[0];
+        var theirs = Play.Find<Sphere>("enemy sphere").spawner.Spawn();
+        mine.Start_Move(new Vector3(0, 20, 0));
+        theirs.Start_Move(new Vector3(0, 20, 0));
+        device.Wait(8);
+
+        Assert.True(mine == null && theirs == null);
+        Assert.DoesNotContain(mine, GameMaster.Instance.Points);
+    }
+
+    [Fact]
+    public void ADoubleTapOnOwnSphereUpgradesItWithTheSelectedPoints()
+    {
+        var device = Play.Load("level1");
+        var player = Play.Find<Sphere>("player sphere");
+        device.Wait(31);
+        SelectAround(device, player.transform.position);
+        Assert.Equal(30, Selector.Instance.selectedPoints.Count);
+
+        Tap(device, player.transform.position);
+        Tap(device, player.transform.position);
+        device.Wait(8);
+
+        Assert.Equal(2, player.Level);
+        Assert.Equal(40, player.MaxHP);
+        Assert.Equal(40, player.spawner.MaxPoints);
+        Assert.Equal(0.5f, player.spawner.SpawnTime);
+        Assert.Equal("1 2", player.SphereRenderer.sprite.name);
+    }
+
+    [Fact]
+    public void ASelectedSphereMovesToATapFarFromEverySphere()
+    {
+        var device = Play.Load("level1");
+        var player = Play.Find<Sphere>("player sphere");
+        Tap(device, player.transform.position);
+        Assert.Equal(player, Selector.Instance.selectedSphere);
+
+        var spot = new Vector3(-25, 10, 0);
+        Tap(device, spot);
+        device.Wait(4);
+
+        Assert.InRange(Vector3.Distance(player.transform.position, spot), 0f, 0.1f);
+    }
+
+    [Fact]
+    public void ASphereMoveIsRefusedNearASphereOrPastAnEnemy()
+    {
+        var device = Play.Load("level1");
+        var player = Play.Find<Sphere>("player sphere");
+        var start = player.transform.position;
+        Tap(device, player.transform.position);
+        Tap(device, new Vector3(0, 11, 0));
+        device.Wait(1);
+        Assert.Equal(start, player.transform.position);
+
+        device.Wait(1);
+        Tap(device, player.transform.position);
+        Tap(device, new Vector3(25, 0, 0));
+        device.Wait(1);
+        Assert.Equal(start, player.transform.position);
+        Assert.Equal(player, Selector.Instance.selectedSphere);
+    }
+
+    [Fact]
+    public void SpheresBounceOffObstaclesAndPushEachOther()
+    {
+        var device = Play.Load("level1");
+        var player = Play.Find<Sphere>("player sphere");
+        var obstacle = GameObject.FindGameObjectsWithTag("Obstacle")[0].transform.position;
+        player.SendMove(obstacle);
+        device.Wait(20);
+        Assert.True(Vector3.Distance(player.transform.position, obstacle) > 2.5f);
+
+        var neutral = Play.Find<Sphere>("neutral sphere");
+        player.SendMove(neutral.transform.position);
+        var before = neutral.transform.position;
+        device.Wait(25);
+        Assert.NotEqual(before, neutral.transform.position);
     }
 }
