@@ -116,6 +116,7 @@ public class Device
     /// <summary>Clicks an active NGUI button by its object name.</summary>
     public void Press(string name)
     {
+        Step();
         var button = Find<UIButton>(name);
         if (button == null) _out.WriteLine("no active button " + name);
         else button.OnClick();

@@ -90,8 +90,8 @@ namespace UnityEngine
             var frame = Objects.ToArray();
             foreach (var mb in Behaviours(frame))
                 if (!mb.started) { mb.started = true; Send(mb, "Start"); }
-            foreach (var mb in Behaviours(frame))
-                if (mb.started) Send(mb, "Update");
+            foreach (var mb in Behaviours(frame).Where(mb => mb.started).ToList())
+                if (mb.enabled && mb.gameObject.activeInHierarchy && !mb.destroyed) Send(mb, "Update");
             Physics2D.Simulate();
             GUI.Drawn.Clear();
             foreach (var mb in Behaviours(Objects.ToArray()))
