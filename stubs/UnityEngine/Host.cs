@@ -84,6 +84,7 @@ namespace UnityEngine
         /// <summary>One frame of dt seconds of unscaled time.</summary>
         public static void Step(float dt)
         {
+            DestroyPending();
             Time.deltaTime = dt * Time.timeScale;
             Time.time += Time.deltaTime;
             Time.realtimeSinceStartup += dt;
@@ -100,6 +101,15 @@ namespace UnityEngine
             _routines = new List<Routine>();
             foreach (var r in routines)
                 if (r.Owner && r.Owner.gameObject.activeInHierarchy) Advance(r);
+            DestroyPending();
+            Input.EndFrame();
+            if (PendingLoad != null) Load(PendingLoad);
+        }
+
+        /// <summary>Destroys are done at the end of the frame, or before the next one when they
+        /// were asked for between frames (while a scene loads).</summary>
+        private static void DestroyPending()
+        {
             var pending = PendingDestroy.ToArray();
             PendingDestroy.Clear();
             foreach (var o in pending)
@@ -108,8 +118,6 @@ namespace UnityEngine
                 else DestroyComponent((Component)o);
             }
             Objects.RemoveAll(go => go.destroyed);
-            Input.EndFrame();
-            if (PendingLoad != null) Load(PendingLoad);
         }
 
         private static IEnumerable<MonoBehaviour> Behaviours(GameObject[] objects)
