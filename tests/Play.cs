@@ -14,8 +14,8 @@ public static class Play
         PlayerPrefs.DeleteAll();
         Time.timeScale = 1;
         Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-        Host.Load(scene);
         Host.Events.Clear();
+        Host.Load(scene);
         var device = new Device(new StringWriter());
         device.Step();
         return device;
