@@ -64,17 +64,14 @@ public class CameraTests
         Assert.True(Camera.main.transform.position.x > x + 1);
 
         var player = Play.Find<Sphere>("player sphere");
-        var a = Play.Pixel(player.transform.position + new Vector3(-4, -4, 0));
-        var b = Play.Pixel(player.transform.position + new Vector3(4, 4, 0));
-        device.Drag(a.x, a.y, b.x, b.y);
+        Play.SelectAround(device, player.transform.position);
         Assert.NotEmpty(Selector.Instance.selectedPoints);
 
         device.Step(new Touch { position = new Vector2(100, 100), phase = TouchPhase.Began });
         device.Step(new Touch { position = new Vector2(300, 100), phase = TouchPhase.Moved });
         device.Step(new Touch { position = new Vector2(300, 100), phase = TouchPhase.Moved }, new Touch { fingerId = 1, position = new Vector2(600, 100), phase = TouchPhase.Began });
         device.Step();
-        var sphere = Play.Pixel(player.transform.position);
-        device.Tap(sphere.x, sphere.y);
+        Play.Tap(device, player.transform.position);
         Assert.Equal(player, Selector.Instance.selectedSphere);
     }
 
@@ -85,8 +82,7 @@ public class CameraTests
         device.Run("load level1");
         device.Run("load level1");
         var player = Play.Find<Sphere>("player sphere");
-        var sphere = Play.Pixel(player.transform.position);
-        device.Tap(sphere.x, sphere.y);
+        Play.Tap(device, player.transform.position);
         Assert.Equal(player, Selector.Instance.selectedSphere);
     }
 
@@ -96,9 +92,7 @@ public class CameraTests
         var device = Play.Load("level2");
         device.Wait(10);
         var player = Play.Find<Sphere>("player sphere");
-        var a = Play.Pixel(player.transform.position + new Vector3(-4, -4, 0));
-        var b = Play.Pixel(player.transform.position + new Vector3(4, 4, 0));
-        device.Drag(a.x, a.y, b.x, b.y);
+        Play.SelectAround(device, player.transform.position);
         Assert.NotEmpty(Selector.Instance.selectedPoints);
 
         device.Step(new Touch { position = new Vector2(100, 200), phase = TouchPhase.Began }, new Touch { position = new Vector2(900, 600), phase = TouchPhase.Began });

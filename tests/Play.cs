@@ -36,4 +36,18 @@ public static class Play
     {
         return Camera.main.WorldToScreenPoint(world);
     }
+
+    /// <summary>A one-finger drag across the square of half-side 4 about a world position.</summary>
+    public static void SelectAround(Device device, Vector3 centre)
+    {
+        var corner = Play.Pixel(centre + new Vector3(-4, -4, 0));
+        var across = Play.Pixel(centre + new Vector3(4, 4, 0));
+        device.Drag(corner.x, corner.y, across.x, across.y);
+    }
+
+    public static void Tap(Device device, Vector3 world)
+    {
+        var pixel = Play.Pixel(world);
+        device.Tap(pixel.x, pixel.y);
+    }
 }

@@ -4,19 +4,6 @@ using Xunit;
 
 public class PlayLevelTests
 {
-    private static void SelectAround(Device device, Vector3 centre, float half = 4)
-    {
-        var corner = Play.Pixel(centre + new Vector3(-half, -half, 0));
-        var across = Play.Pixel(centre + new Vector3(half, half, 0));
-        device.Drag(corner.x, corner.y, across.x, across.y);
-    }
-
-    private static void Tap(Device device, Vector3 world)
-    {
-        var pixel = Play.Pixel(world);
-        device.Tap(pixel.x, pixel.y);
-    }
-
     [Fact]
     public void SpawnedPointsOrbitTheirSphereUpToItsMaximum()
     {
@@ -46,12 +33,12 @@ public class PlayLevelTests
         device.Wait(15);
         var player = Play.Find<Sphere>("player sphere");
         var neutral = Play.Find<Sphere>("neutral sphere");
-        SelectAround(device, player.transform.position);
+        Play.SelectAround(device, player.transform.position);
         int selected = Selector.Instance.selectedPoints.Count;
         Assert.True(selected >= 10, "selected " + selected);
         Assert.All(Selector.Instance.selectedPoints, p => Assert.Equal(5, p.PointRendererTransform.localScale.x));
 
-        Tap(device, neutral.transform.position);
+        Play.Tap(device, neutral.transform.position);
         device.Wait(5);
 
         Assert.Equal(30 - selected, neutral.Hp);
@@ -63,11 +50,11 @@ public class PlayLevelTests
         var device = Play.Load("level1");
         device.Wait(10);
         var player = Play.Find<Sphere>("player sphere");
-        SelectAround(device, player.transform.position);
+        Play.SelectAround(device, player.transform.position);
         var moved = Selector.Instance.selectedPoints.ToArray();
 
         var spot = new Vector3(-15, 12, 0);
-        Tap(device, spot);
+        Play.Tap(device, spot);
         device.Wait(6);
 
         Assert.Empty(Selector.Instance.selectedPoints);
@@ -96,11 +83,11 @@ public class PlayLevelTests
         var device = Play.Load("level1");
         var player = Play.Find<Sphere>("player sphere");
         device.Wait(31);
-        SelectAround(device, player.transform.position);
+        Play.SelectAround(device, player.transform.position);
         Assert.Equal(30, Selector.Instance.selectedPoints.Count);
 
-        Tap(device, player.transform.position);
-        Tap(device, player.transform.position);
+        Play.Tap(device, player.transform.position);
+        Play.Tap(device, player.transform.position);
         device.Wait(8);
 
         Assert.Equal(2, player.Level);
@@ -115,11 +102,11 @@ public class PlayLevelTests
     {
         var device = Play.Load("level1");
         var player = Play.Find<Sphere>("player sphere");
-        Tap(device, player.transform.position);
+        Play.Tap(device, player.transform.position);
         Assert.Equal(player, Selector.Instance.selectedSphere);
 
         var spot = new Vector3(-25, 10, 0);
-        Tap(device, spot);
+        Play.Tap(device, spot);
         device.Wait(4);
 
         Assert.InRange(Vector3.Distance(player.transform.position, spot), 0f, 0.1f);
@@ -131,14 +118,14 @@ public class PlayLevelTests
         var device = Play.Load("level1");
         var player = Play.Find<Sphere>("player sphere");
         var start = player.transform.position;
-        Tap(device, player.transform.position);
-        Tap(device, new Vector3(0, 11, 0));
+        Play.Tap(device, player.transform.position);
+        Play.Tap(device, new Vector3(0, 11, 0));
         device.Wait(1);
         Assert.Equal(start, player.transform.position);
 
         device.Wait(1);
-        Tap(device, player.transform.position);
-        Tap(device, new Vector3(25, 0, 0));
+        Play.Tap(device, player.transform.position);
+        Play.Tap(device, new Vector3(25, 0, 0));
         device.Wait(1);
         Assert.Equal(start, player.transform.position);
         Assert.Equal(player, Selector.Instance.selectedSphere);

@@ -40,10 +40,7 @@ namespace UnityEngine
         public Ray ScreenPointToRay(Vector3 p) { return new Ray(ScreenToWorldPoint(p), Vector3.forward); }
     }
 
-    public class Collider2D : Behaviour
-    {
-        public bool isTrigger = true;
-    }
+    public class Collider2D : Behaviour { }
 
     public class CircleCollider2D : Collider2D
     {
@@ -126,7 +123,6 @@ namespace UnityEngine
     public class Renderer : Behaviour
     {
         public Material sharedMaterial = new Material();
-        public Material material { get { return sharedMaterial; } }
     }
 
     public class SpriteRenderer : Renderer

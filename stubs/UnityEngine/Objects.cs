@@ -191,15 +191,13 @@ namespace UnityEngine
         }
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Vector3 localPos;
         internal float localAngle;
         public Vector3 localScale = Vector3.one;
         private Transform _parent;
         internal readonly List<Transform> children = new List<Transform>();
-
-        public Vector3 localPosition { get { return localPos; } set { localPos = value; } }
 
         private float WorldAngle { get { return _parent == null ? localAngle : _parent.WorldAngle + localAngle; } }
 
@@ -240,9 +238,6 @@ namespace UnityEngine
             }
         }
 
-        public int childCount { get { return children.Count; } }
-        public Transform GetChild(int index) { return children[index]; }
-        public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
         public void Rotate(Vector3 eulers) { localAngle += eulers.z; }
         public void Rotate(Vector3 axis, float angle) { localAngle += angle * Math.Sign(axis.z); }
