@@ -56,11 +56,13 @@ public class GoTween
     internal bool Update(float dt)
     {
         if (!_target) return false;
-        if (isPaused || isComplete) return !autoRemoveOnComplete || !isComplete;
-        _elapsed = Mathf.Min(_elapsed + dt, _duration);
-        float t = _elapsed / _duration;
-        if (_config.easeType == GoEaseType.SineInOut) t = -0.5f * ((float)System.Math.Cos(System.Math.PI * t) - 1);
-        foreach (var p in _properties) p.Tick(_target, t);
+        if (!isPaused && !isComplete)
+        {
+            _elapsed = Mathf.Min(_elapsed + dt, _duration);
+            float t = _elapsed / _duration;
+            if (_config.easeType == GoEaseType.SineInOut) t = -0.5f * ((float)System.Math.Cos(System.Math.PI * t) - 1);
+            foreach (var p in _properties) p.Tick(_target, t);
+        }
         return !autoRemoveOnComplete || !isComplete;
     }
 }

@@ -86,8 +86,9 @@ namespace UnityEngine
 
         private static void Notify((CircleCollider2D, CircleCollider2D) pair, string message)
         {
-            if (pair.Item1 && pair.Item2) Host.SendToObject(pair.Item1.gameObject, message, pair.Item2);
-            if (pair.Item1 && pair.Item2) Host.SendToObject(pair.Item2.gameObject, message, pair.Item1);
+            if (!pair.Item1 || !pair.Item2) return;
+            Host.SendToObject(pair.Item1.gameObject, message, pair.Item2);
+            Host.SendToObject(pair.Item2.gameObject, message, pair.Item1);
         }
     }
 
