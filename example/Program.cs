@@ -1,5 +1,6 @@
 // The start: builds the scenes, loads the one named on the command line (default "splash") and
-// plays it from the device's input, one command a line on standard input.
+// plays it from the device's input, one command a line on standard input. The splash leads to the
+// menu, where a tap on a level sphere starts that level.
 using System;
 using UnityEngine;
 

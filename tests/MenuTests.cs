@@ -1,5 +1,6 @@
 using System.Linq;
 using Microcosmum.UI;
+using Soomla.Store;
 using UnityEngine;
 using Xunit;
 
@@ -36,6 +37,7 @@ public class MenuTests
         Assert.Equal(1f, Play.Find<UIButton>("PageBtn1").defaultColor.a);
         Assert.True(Object("BuyBtn").activeSelf);
         Assert.True(Object("ScrollUpBtn").activeSelf);
+        device.Press("PageBtn0");
     }
 
     [Fact]
@@ -60,6 +62,46 @@ public class MenuTests
         Assert.True(Object("Page2").activeSelf);
         Assert.Equal(20, Object("Page2").transform.position.y);
         device.Press("PageBtn0");
+    }
+
+    [Fact]
+    public void ATapOnALevelSphereStartsItsLevelUnlessDraggedOrPaused()
+    {
+        var device = Menu();
+        device.Drag(280, 270, 380, 330);
+        Assert.Equal("menu", Application.loadedLevelName);
+        device.Press("PauseBtn");
+        device.Press("ResumeBtn");
+        device.Press("PauseBtn");
+        device.Tap(280, 270);
+        Assert.Equal("menu", Application.loadedLevelName);
+        device.Press("ResumeBtn");
+        device.Tap(280, 270);
+        Assert.Equal("level2", Application.loadedLevelName);
+    }
+
+    [Fact]
+    public void LevelsPastTheOriginalSevenStartOnlyWhenBought()
+    {
+        var device = Menu();
+        device.Press("PageBtn1");
+        var errors = new System.IO.StringWriter();
+        var stderr = System.Console.Error;
+        System.Console.SetError(errors);
+        try
+        {
+            device.Tap(550, 144);
+            Assert.DoesNotContain("'level8'", errors.ToString());
+            StoreInventory.GiveItem(MenuManager.Goods[0].ItemId, 1);
+            device.Tap(550, 144);
+            Assert.Contains("'level8'", errors.ToString());
+        }
+        finally
+        {
+            System.Console.SetError(stderr);
+            StoreInventory.GiveItem(MenuManager.Goods[0].ItemId, -1);
+            device.Press("PageBtn0");
+        }
     }
 
     [Fact]

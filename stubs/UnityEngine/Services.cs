@@ -69,8 +69,13 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>At the end of the frame, as in Unity.</summary>
-        public static void LoadLevel(string name) { Host.PendingLoad = name; }
+        /// <summary>At the end of the frame, as in Unity; a scene that is not in the build is
+        /// an error, and nothing is loaded.</summary>
+        public static void LoadLevel(string name)
+        {
+            if (Host.Scenes.Contains(name)) Host.PendingLoad = name;
+            else Debug.LogError("Scene '" + name + "' couldn't be loaded because it is not in the build.");
+        }
         public static void LoadLevel(int index) { Host.PendingLoad = Host.Scenes[index]; }
 
         public static void Quit()

@@ -31,9 +31,13 @@ namespace Microcosmum.UI
       EventDelegate.Add(SoundBtn.onClick, OnSoundPress);
       EventDelegate.Add(MusicBtn.onClick, OnMusicPress);
 
-      MenuManager.InputEnabled = false;
-
       UpdateBtns();
+    }
+
+    private void OnEnable()
+    {
+      // Each time the dialog opens, not only the first.
+      MenuManager.InputEnabled = false;
     }
 
     private void UpdateBtns()
