@@ -9,6 +9,8 @@ using UnityEngine;
 public class Device
 {
     public const float Frame = 1 / 30f;
+    /// <summary>Close enough for TouchInterface to take two fingers for a pan, not a zoom.</summary>
+    private const float PanSpread = 40;
     private readonly TextWriter _out;
 
     public Device(TextWriter output)
@@ -28,6 +30,7 @@ public class Device
             case "drag": Drag(f(1), f(2), f(3), f(4)); break;
             case "hold": Hold(f(1), f(2), f(3)); break;
             case "pinch": Pinch(f(1), f(2), f(3), f(4)); break;
+            case "pan": Pan(f(1), f(2), f(3), f(4)); break;
             case "key": Key((KeyCode)Enum.Parse(typeof(KeyCode), w[1])); break;
             case "press": Press(w[1]); break;
             case "scroll": Scroll(w[1], f(2)); break;
@@ -87,12 +90,24 @@ public class Device
     /// <summary>Two fingers about (x, y), their distance going from -> to.</summary>
     public void Pinch(float x, float y, float from, float to)
     {
-        var c = new Vector2(x, y);
-        Vector2 lastA = c - new Vector2(from / 2, 0), lastB = c + new Vector2(from / 2, 0);
+        TwoFingers(new Vector2(x, y), new Vector2(x, y), from, to);
+    }
+
+    /// <summary>Two fingers PanSpread pixels apart moving together from (x1, y1) to (x2, y2).</summary>
+    public void Pan(float x1, float y1, float x2, float y2)
+    {
+        TwoFingers(new Vector2(x1, y1), new Vector2(x2, y2), PanSpread, PanSpread);
+    }
+
+    /// <summary>Two fingers side by side, their centre going c1 -> c2 and their distance from -> to.</summary>
+    private void TwoFingers(Vector2 c1, Vector2 c2, float from, float to)
+    {
+        Vector2 lastA = c1 - new Vector2(from / 2, 0), lastB = c1 + new Vector2(from / 2, 0);
         Step(Finger(0, lastA, lastA, TouchPhase.Began), Finger(1, lastB, lastB, TouchPhase.Began));
         for (int i = 1; i <= 10; i++)
         {
             float d = from + (to - from) * i / 10f;
+            var c = (Vector2)Vector3.Lerp(c1, c2, i / 10f);
             Vector2 a = c - new Vector2(d / 2, 0), b = c + new Vector2(d / 2, 0);
             Step(Finger(0, a, lastA, TouchPhase.Moved), Finger(1, b, lastB, TouchPhase.Moved));
             lastA = a;

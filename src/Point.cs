@@ -14,14 +14,15 @@ public class Point : SceneElementBase
     public Transform PointRendererTransform;
 
     /// <summary>
-    /// Radians per second around the orbited sphere.
+    /// The orbit slot moves at this share of the point's Speed, so that the point keeps up with it
+    /// at every orbit distance.
     /// </summary>
-    public float OrbitSpeed = 1f;
+    private const float OrbitSpeed = 0.9f;
 
     private Sphere _orbitSphere;
     private Vector3 _orbitOffset;
     private float _orbitAngle;
-    private Sphere _attackTarget;
+    private Sphere _target;
 
     public void SetMode(PointMode mode)
     {
@@ -62,13 +63,14 @@ public class Point : SceneElementBase
     public void Attack(Sphere sphere)
     {
         SetMode(PointMode.Attack);
-        _attackTarget = sphere;
+        _target = sphere;
         SendMove(sphere.CachedTransform);
     }
 
     public void UpgradeSphere(Sphere sphere)
     {
         SetMode(PointMode.Upgrade);
+        _target = sphere;
         SendMove(sphere.CachedTransform);
     }
 
@@ -96,24 +98,32 @@ public class Point : SceneElementBase
         if (Mode != PointMode.KeepOrbit || _orbitSphere == null)
             return;
 
-        _orbitAngle += OrbitSpeed * Time.deltaTime;
         float distance = _orbitSphere.OrbitDistance;
+        _orbitAngle += OrbitSpeed * Speed / distance * Time.deltaTime;
         Vector3 centre = _orbitSphere.CachedTransform.position + _orbitOffset;
         SendMove(centre + new Vector3(Mathf.Cos(_orbitAngle) * distance, Mathf.Sin(_orbitAngle) * distance, 0));
     }
 
     /// <summary>
     /// An attacking point that reaches its target costs it one Hp and dies; if its owner took the
-    /// target meanwhile, it orbits there.
+    /// target meanwhile, it orbits there. An upgrading point already inside its own target feeds
+    /// the upgrade, as CenterScript does for one that flies in.
     /// </summary>
     protected virtual void OnTriggerStay2D(Collider2D other)
     {
-        if (Mode != PointMode.Attack || other.gameObject.tag != GameTags.Sphere)
+        if (Mode != PointMode.Attack && Mode != PointMode.Upgrade || other.gameObject.tag != GameTags.Sphere)
             return;
 
         Sphere sphere = other.GetComponent<Sphere>();
-        if (sphere != _attackTarget)
+        if (sphere != _target)
             return;
+
+        if (Mode == PointMode.Upgrade)
+        {
+            if (sphere.spawner.Owner == Owner)
+                sphere.AddToUpgrade(this);
+            return;
+        }
 
         if (sphere.spawner.Owner == Owner)
         {

@@ -139,8 +139,9 @@ public class Sphere : Bouncer
                 return;
 
             var diff = CachedTransform.position - other.transform.position;
-            // The push grows with the distance between centers and with this sphere's own radius.
-            SendMove( diff * CachedCollider.radius );
+            // Pushed away from the other sphere, from where it stands: the push grows with the
+            // distance between centers and with this sphere's own radius.
+            SendMove( CachedTransform.position + diff * CachedCollider.radius );
         }
 
     }

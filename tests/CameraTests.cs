@@ -10,15 +10,16 @@ public class CameraTests
         var device = Play.Load("level1");
         var camera = Camera.main;
         device.Pinch(640, 360, 100, 400);
-        Assert.Equal(8, camera.orthographicSize);
+        Assert.InRange(camera.orthographicSize, 10, 18);
+        device.Pinch(640, 360, 100, 400);
+        device.Pinch(640, 360, 100, 400);
+        Assert.InRange(camera.orthographicSize, 7.5f, 8);
 
-        device.Pinch(640, 360, 400, 100);
-        device.Pinch(640, 360, 400, 100);
-        Assert.True(camera.orthographicSize > 12);
-        Assert.True(camera.orthographicSize <= 20);
+        for (int i = 0; i < 3; i++) device.Pinch(640, 360, 400, 100);
+        Assert.InRange(camera.orthographicSize, 20, 20.5f);
 
         var before = camera.transform.position;
-        device.Pinch(300, 360, 20, 30);
+        device.Pan(300, 360, 320, 360);
         Assert.True(camera.transform.position.x > before.x);
     }
 
@@ -47,8 +48,7 @@ public class CameraTests
     public void TheLevelsEndZoomsOut()
     {
         var device = Play.Load("level1");
-        device.Pinch(640, 360, 100, 400);
-        Assert.Equal(8, Camera.main.orthographicSize);
+        for (int i = 0; i < 3; i++) device.Pinch(640, 360, 100, 400);
         GameMaster.Instance.StartLoose();
         device.Wait(1);
         Assert.True(Camera.main.orthographicSize > 9);
@@ -87,13 +87,16 @@ public class CameraTests
     }
 
     [Fact]
-    public void OnLevelTwoOneFingerSelectsAndTwoShowTheDebugSquares()
+    public void OnLevelTwoOneFingerSelectsATapAttacksAndTwoShowTheDebugSquares()
     {
         var device = Play.Load("level2");
         device.Wait(10);
         var player = Play.Find<Sphere>("player sphere");
         Play.SelectAround(device, player.transform.position);
-        Assert.NotEmpty(Selector.Instance.selectedPoints);
+        var selected = Selector.Instance.selectedPoints.ToArray();
+        Assert.NotEmpty(selected);
+        Play.Tap(device, Play.Find<Sphere>("neutral sphere").transform.position);
+        Assert.All(selected, p => Assert.Equal(PointMode.Attack, p.Mode));
 
         device.Step(new Touch { position = new Vector2(100, 200), phase = TouchPhase.Began }, new Touch { position = new Vector2(900, 600), phase = TouchPhase.Began });
         Assert.Contains("texture texture (100, 520, 5x5)", GUI.Drawn);

@@ -37,11 +37,12 @@ public static class Play
         return Camera.main.WorldToScreenPoint(world);
     }
 
-    /// <summary>A one-finger drag across the square of half-side 4 about a world position.</summary>
+    /// <summary>A one-finger drag across the square of half-side 7 about a world position: it
+    /// takes in the widest orbit.</summary>
     public static void SelectAround(Device device, Vector3 centre)
     {
-        var corner = Play.Pixel(centre + new Vector3(-4, -4, 0));
-        var across = Play.Pixel(centre + new Vector3(4, 4, 0));
+        var corner = Play.Pixel(centre + new Vector3(-7, -7, 0));
+        var across = Play.Pixel(centre + new Vector3(7, 7, 0));
         device.Drag(corner.x, corner.y, across.x, across.y);
     }
 

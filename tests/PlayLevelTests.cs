@@ -4,17 +4,27 @@ using Xunit;
 
 public class PlayLevelTests
 {
+    private static void DoubleTap(Device device, Sphere sphere)
+    {
+        Play.Tap(device, sphere.transform.position);
+        Play.Tap(device, sphere.transform.position);
+    }
+
     [Fact]
-    public void SpawnedPointsOrbitTheirSphereUpToItsMaximum()
+    public void SpawnedPointsOrbitTheirSphereUpToItsMaximumAtItsOrbitDistance()
     {
         var device = Play.Load("level1");
         var player = Play.Find<Sphere>("player sphere");
-        device.Wait(35);
-
-        var points = player.GetPoints();
-        Assert.Equal(30, points.Length);
-        Assert.All(points, p => Assert.Equal(PointMode.KeepOrbit, p.Mode));
-        Assert.All(points, p => Assert.InRange(Vector3.Distance(p.transform.position, player.transform.position), 2.5f, 3.5f));
+        for (int level = 1; level <= 3; level++)
+        {
+            device.Wait(35);
+            var points = player.GetPoints();
+            Assert.Equal(20 + 10 * level, points.Length);
+            Assert.All(points, p => Assert.Equal(PointMode.KeepOrbit, p.Mode));
+            Assert.All(points, p => Assert.InRange(Vector3.Distance(p.transform.position, player.transform.position), player.OrbitDistance - 0.1f, player.OrbitDistance + 0.1f));
+            Play.SelectAround(device, player.transform.position);
+            DoubleTap(device, player);
+        }
     }
 
     [Fact]
@@ -86,8 +96,7 @@ public class PlayLevelTests
         Play.SelectAround(device, player.transform.position);
         Assert.Equal(30, Selector.Instance.selectedPoints.Count);
 
-        Play.Tap(device, player.transform.position);
-        Play.Tap(device, player.transform.position);
+        DoubleTap(device, player);
         device.Wait(8);
 
         Assert.Equal(2, player.Level);
@@ -95,6 +104,23 @@ public class PlayLevelTests
         Assert.Equal(40, player.spawner.MaxPoints);
         Assert.Equal(0.5f, player.spawner.SpawnTime);
         Assert.Equal("1 2", player.SphereRenderer.sprite.name);
+    }
+
+    [Fact]
+    public void PointsParkedInsideTheirSphereMergeOnADoubleTap()
+    {
+        var device = Play.Load("level1");
+        var player = Play.Find<Sphere>("player sphere");
+        device.Wait(31);
+        Play.SelectAround(device, player.transform.position);
+        Play.Tap(device, player.transform.position + new Vector3(0, 1.2f, 0));
+        device.Wait(3);
+        Assert.All(player.GetPoints(), p => Assert.Equal(PointMode.Move, p.Mode));
+
+        Play.SelectAround(device, player.transform.position);
+        DoubleTap(device, player);
+        device.Wait(8);
+        Assert.Equal(2, player.Level);
     }
 
     [Fact]
@@ -145,6 +171,6 @@ public class PlayLevelTests
         player.SendMove(neutral.transform.position);
         var before = neutral.transform.position;
         device.Wait(25);
-        Assert.NotEqual(before, neutral.transform.position);
+        Assert.True(Vector3.Dot(neutral.transform.position - before, before - player.transform.position) > 0);
     }
 }
