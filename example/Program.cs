@@ -1,6 +1,7 @@
 // The start: builds the scenes, loads the one named on the command line (default "splash") and
 // plays it from the device's input, one command a line on standard input. The splash leads to the
-// menu, where a tap on a level sphere starts that level.
+// menu, where a tap on a level sphere starts that level. A second argument "imgui" builds the menu
+// and the levels with the immediate-mode GameMenu in place of the NGUI panel and its dialogs.
 using System;
 using UnityEngine;
 
@@ -8,6 +9,7 @@ public static class Program
 {
     public static void Main(string[] args)
     {
+        Scenes.ImGui = args.Length > 1 && args[1] == "imgui";
         Scenes.Register();
         Host.Load(args.Length > 0 ? args[0] : "splash");
         var device = new Device(Console.Out);

@@ -9,7 +9,7 @@ public class MenuManager : MonoBehaviour
 {
     private const int OriginalLevels = 7;
 
-    public static bool InputEnabled;
+    public static bool InputEnabled = true;
 
     /// <summary>
     /// The store's one item: it unlocks the levels.

@@ -54,21 +54,13 @@ public class GameMenuTests
         Assert.Equal(1, Time.timeScale);
     }
 
-    /// <summary>The menu scene holds the NGUI views; a GameMenu put there runs its menu-only
-    /// branches. The first one of a run only uses up the first-start skip.</summary>
-    private static GameMenu MenuWithGameMenu(Device device)
+    /// <summary>The menu built with GameMenu, loaded twice: the first load of a run only uses up
+    /// the first-start skip.</summary>
+    private static GameMenu Menu(Device device)
     {
-        GameMenu menu = null;
-        for (int i = 0; i < 2; i++)
-        {
-            if (menu != null) Object.Destroy(menu.gameObject);
-            menu = new GameObject("GameMenu").AddComponent<GameMenu>();
-            menu.UnitSize = 8;
-            foreach (var field in typeof(GameMenu).GetFields().Where(f => f.FieldType == typeof(Texture2D)))
-                field.SetValue(menu, new Texture2D(200, 100) { name = field.Name });
-            device.Step();
-        }
-        return menu;
+        device.Run("load menu");
+        device.Step();
+        return Play.Find<GameMenu>("GameMenu");
     }
 
     [Theory]
@@ -79,40 +71,45 @@ public class GameMenuTests
     [InlineData(3, "", false)]
     public void TheRatePromptFollowsTheRules(int passed, string state, bool shown)
     {
-        var device = Play.Load("menu");
+        var device = Play.Load("menu", true);
         for (int i = 1; i <= passed; i++) PlayerPrefs.SetInt("level" + i, 1);
         PlayerPrefs.SetString("ShowRate", state);
-        Assert.Equal(shown, MenuWithGameMenu(device).InRate);
+        Assert.Equal(shown, Menu(device).InRate);
     }
 
     [Fact]
     public void TheRatePromptsButtonsSaveTheAnswer()
     {
-        var device = Play.Load("menu");
+        var device = Play.Load("menu", true);
         PlayerPrefs.SetInt("level1", 1);
         PlayerPrefs.SetInt("level2", 1);
-        var menu = MenuWithGameMenu(device);
+        var menu = Menu(device);
         Assert.Equal(0, Time.timeScale);
         device.Key(KeyCode.Escape);
         Assert.Equal("later", PlayerPrefs.GetString("ShowRate"));
         Assert.False(menu.InRate);
         Assert.Equal(1, Time.timeScale);
 
-        menu.InRate = true;
-        device.Step();
-        var rect = GUI.Drawn.First(d => d.StartsWith("button AcceptTexture")).Split('(', ',');
-        TapGui(device, float.Parse(rect[1]) + 55, float.Parse(rect[2]) + 5);
+        Menu(device);
+        device.Tap(898, 226);
         Assert.Equal("Rated", PlayerPrefs.GetString("ShowRate"));
         Assert.Contains(Host.Events, e => e.StartsWith("url "));
+        Assert.False(Menu(device).InRate);
     }
 
     [Fact]
-    public void InTheMenuSceneTheTutorialButtonAndHintShow()
+    public void InTheMenuTheTutorialButtonAndHintShowAndAcceptQuits()
     {
-        var device = Play.Load("menu");
-        MenuWithGameMenu(device);
-        Assert.Contains(GUI.Drawn, d => d.StartsWith("box TutorialHelperTexture"));
+        var device = Play.Load("menu", true);
+        Assert.Contains(GUI.Drawn, d => d.StartsWith("box TutorialHelper"));
         TapGui(device, 1280 - 90 * 1.35f, 180);
         Assert.Equal("tutorial", Application.loadedLevelName);
+
+        Menu(device);
+        TapGui(device, PauseX, PauseY);
+        TapGui(device, ToMenuX, ToMenuY);
+        TapGui(device, AcceptX, ConfirmY);
+        Assert.Contains("quit", Host.Events);
+        Host.QuitRequested = false;
     }
 }

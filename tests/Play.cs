@@ -8,8 +8,9 @@ using Xunit;
 
 public static class Play
 {
-    public static Device Load(string scene)
+    public static Device Load(string scene, bool imgui = false)
     {
+        Scenes.ImGui = imgui;
         Scenes.Register();
         PlayerPrefs.DeleteAll();
         Time.timeScale = 1;
