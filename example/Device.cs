@@ -176,7 +176,14 @@ public class Device
                 s.WriteLine("  {0}{1}", g.Count() > 1 ? g.Count() + " x " : "", g.Key);
         }
         foreach (var b in Host.LiveObjects.Where(go => go.activeInHierarchy).Select(go => go.GetComponent<UIButton>()).Where(b => b != null))
-            s.WriteLine("  button {0}{1}{2}", b.name, b.normalSprite != null ? " '" + b.normalSprite + "'" : "", b.defaultColor.a < 1 ? " (dimmed)" : "");
+            s.WriteLine("  button {0}{1}{2}", b.name, b.normalSprite != null ? " '" + b.normalSprite + "'" : "", b.defaultColor.Equals(Color.white) ? "" : " (dimmed)");
+        foreach (var t in Host.LiveObjects.Where(go => go.activeInHierarchy).Select(go => go.GetComponent<GUIText>()).Where(t => t != null && t.enabled))
+        {
+            var c = t.material.color;
+            s.WriteLine(string.Format(CultureInfo.InvariantCulture, "  text '{0}'{1}", t.text,
+                c.Equals(Color.white) ? "" : string.Format(CultureInfo.InvariantCulture, " colour ({0:F2}, {1:F2}, {2:F2})", c.r, c.g, c.b)));
+        }
+        if (Localization.language != null) s.WriteLine("  language " + Localization.language);
         foreach (var d in GUI.Drawn) s.WriteLine("  gui " + d);
         foreach (var e in Host.Events) s.WriteLine("  " + e);
         Host.Events.Clear();

@@ -16,5 +16,7 @@ public static class Program
         string line;
         while (!Host.QuitRequested && (line = Console.ReadLine()) != null)
             device.Run(line);
+        // The end of the input closes the application, which saves the PlayerPrefs.
+        PlayerPrefs.Save();
     }
 }

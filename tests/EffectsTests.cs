@@ -134,7 +134,6 @@ public class EffectsTests
         var device = Play.Load("menu");
         device.Wait(3);
         var counts = Named("spark").Select(s => s.GetComponent<upgradeScript>().Count).ToArray();
-        Assert.Equal(new[] { 0 }, counts.Distinct());
-        Assert.Single(counts);
+        Assert.Equal(new[] { 0, 0, 1, 2 }, counts.OrderBy(c => c));
     }
 }

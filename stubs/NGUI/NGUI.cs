@@ -61,7 +61,8 @@ public class UICamera : MonoBehaviour
 
 public static class Localization
 {
-    public static string language = "English";
+    /// <summary>None until the game sets one.</summary>
+    public static string language;
 }
 
 public class BetterList<T> : IEnumerable<T>

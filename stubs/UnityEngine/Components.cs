@@ -113,8 +113,8 @@ namespace UnityEngine
                 var oc = ray.origin - s.transform.position;
                 float b = Vector3.Dot(oc, ray.direction), c = Vector3.Dot(oc, oc) - r * r, disc = b * b - c;
                 if (disc < 0) continue;
+                // A collider that holds the ray's origin is not hit, as in Unity.
                 float t = -b - (float)Math.Sqrt(disc);
-                if (t < 0) t = -b + (float)Math.Sqrt(disc) >= 0 ? 0 : -1;
                 if (t >= 0 && t <= maxDistance) hits.Add(new RaycastHit { collider = s, distance = t });
             }
             return hits.ToArray();
@@ -199,7 +199,11 @@ namespace UnityEngine
             Host.Events.Add("music " + clip);
         }
 
-        public void Stop() { _playing = false; }
+        public void Stop()
+        {
+            if (isPlaying) Host.Events.Add("stopped " + clip);
+            _playing = false;
+        }
 
         public void PlayOneShot(AudioClip clip) { Host.Events.Add("sound " + clip); }
     }

@@ -78,8 +78,10 @@ namespace UnityEngine
         }
         public static void LoadLevel(int index) { Host.PendingLoad = Host.Scenes[index]; }
 
+        /// <summary>Saves the PlayerPrefs, as Unity does when the application quits.</summary>
         public static void Quit()
         {
+            PlayerPrefs.Save();
             Host.QuitRequested = true;
             Host.Events.Add("quit");
         }
