@@ -51,39 +51,39 @@ public class Device
         for (int i = 0; i < Math.Round(seconds / Frame); i++) Step();
     }
 
-    private static Touch Finger(int id, Vector2 position, Vector2 last, TouchPhase phase)
+    private static Touch Finger(Vector2 position, Vector2 last, TouchPhase phase)
     {
-        return new Touch { fingerId = id, position = position, deltaPosition = position - last, phase = phase, tapCount = 1, deltaTime = Frame };
+        return new Touch { position = position, deltaPosition = position - last, phase = phase };
     }
 
     public void Tap(float x, float y)
     {
         var p = new Vector2(x, y);
-        Step(Finger(0, p, p, TouchPhase.Began));
-        Step(Finger(0, p, p, TouchPhase.Ended));
+        Step(Finger(p, p, TouchPhase.Began));
+        Step(Finger(p, p, TouchPhase.Ended));
         Step();
     }
 
     public void Drag(float x1, float y1, float x2, float y2)
     {
         Vector2 from = new Vector2(x1, y1), to = new Vector2(x2, y2), last = from;
-        Step(Finger(0, from, from, TouchPhase.Began));
+        Step(Finger(from, from, TouchPhase.Began));
         for (int i = 1; i <= 10; i++)
         {
             var p = (Vector2)Vector3.Lerp(from, to, i / 10f);
-            Step(Finger(0, p, last, TouchPhase.Moved));
+            Step(Finger(p, last, TouchPhase.Moved));
             last = p;
         }
-        Step(Finger(0, to, to, TouchPhase.Ended));
+        Step(Finger(to, to, TouchPhase.Ended));
         Step();
     }
 
     public void Hold(float x, float y, float seconds)
     {
         var p = new Vector2(x, y);
-        Step(Finger(0, p, p, TouchPhase.Began));
-        for (int i = 0; i < Math.Round(seconds / Frame); i++) Step(Finger(0, p, p, TouchPhase.Stationary));
-        Step(Finger(0, p, p, TouchPhase.Ended));
+        Step(Finger(p, p, TouchPhase.Began));
+        for (int i = 0; i < Math.Round(seconds / Frame); i++) Step(Finger(p, p, TouchPhase.Stationary));
+        Step(Finger(p, p, TouchPhase.Ended));
         Step();
     }
 
@@ -103,17 +103,17 @@ public class Device
     private void TwoFingers(Vector2 c1, Vector2 c2, float from, float to)
     {
         Vector2 lastA = c1 - new Vector2(from / 2, 0), lastB = c1 + new Vector2(from / 2, 0);
-        Step(Finger(0, lastA, lastA, TouchPhase.Began), Finger(1, lastB, lastB, TouchPhase.Began));
+        Step(Finger(lastA, lastA, TouchPhase.Began), Finger(lastB, lastB, TouchPhase.Began));
         for (int i = 1; i <= 10; i++)
         {
             float d = from + (to - from) * i / 10f;
             var c = (Vector2)Vector3.Lerp(c1, c2, i / 10f);
             Vector2 a = c - new Vector2(d / 2, 0), b = c + new Vector2(d / 2, 0);
-            Step(Finger(0, a, lastA, TouchPhase.Moved), Finger(1, b, lastB, TouchPhase.Moved));
+            Step(Finger(a, lastA, TouchPhase.Moved), Finger(b, lastB, TouchPhase.Moved));
             lastA = a;
             lastB = b;
         }
-        Step(Finger(0, lastA, lastA, TouchPhase.Ended), Finger(1, lastB, lastB, TouchPhase.Ended));
+        Step(Finger(lastA, lastA, TouchPhase.Ended), Finger(lastB, lastB, TouchPhase.Ended));
         Step();
     }
 

@@ -177,7 +177,7 @@ public class AI : MonoBehaviour
     }
 
     /// <summary>
-    /// Acts only on the first sphere below level 3, and only while it is Shrunked. All of the AI's
+    /// Acts only on the first sphere below level 3, and only while it is at rest. All of the AI's
     /// orbiting points then upgrade it. With none below level 3 it switches to Attack.
     /// </summary>
     private void Update_KeepUpgrade() {

@@ -48,7 +48,7 @@ public class ObjectSpawner : MonoBehaviour
     /// A new point of this owner, on this spawner's layer, orbiting its sphere: it appears on the
     /// orbit, outside the sphere, so that the sphere sees it arrive when it flies back in.
     /// </summary>
-    public Point Spawn()
+    public void Spawn()
     {
         float angle = Random.Range(0f, 2 * Mathf.PI);
         Vector3 onOrbit = new Vector3(Mathf.Cos(angle), Mathf.Sin(angle), 0) * GetComponent<Sphere>().OrbitDistance;
@@ -60,7 +60,6 @@ public class ObjectSpawner : MonoBehaviour
 
         GameMaster.Instance.AddPoint(point);
         point.Start_KeepOrbit(Vector3.zero);
-        return point;
     }
 
     private static int LayerIndex(int mask)

@@ -5,8 +5,8 @@ using UnityEngine;
 /// </summary>
 public class RandomMover : MonoBehaviour
 {
-    public Mover Mover;
-    public float Range = 10f;
+    public SceneElementBase Mover;
+    private const float Range = 10f;
 
     private Bounds _bounds;
 

@@ -6,7 +6,7 @@ public class RotableObject : MonoBehaviour
   public float Distance;
   public Transform CenterPoint;
   public float Speed;
-  public Mover mover;
+  public SceneElementBase mover;
 
   private void Start()
   {  

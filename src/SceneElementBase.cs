@@ -19,12 +19,22 @@ public class SceneElementBase : MonoBehaviour
 
     public Transform CachedTransform
     {
-        get { return _cachedTransform ?? (_cachedTransform = transform); }
+        get
+        {
+            if (_cachedTransform == null)
+                _cachedTransform = transform;
+            return _cachedTransform;
+        }
     }
 
     public CircleCollider2D CachedCollider
     {
-        get { return _cachedCollider ?? (_cachedCollider = GetComponent<CircleCollider2D>()); }
+        get
+        {
+            if (_cachedCollider == null)
+                _cachedCollider = GetComponent<CircleCollider2D>();
+            return _cachedCollider;
+        }
     }
 
     public bool OnMove

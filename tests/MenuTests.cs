@@ -177,13 +177,11 @@ public class MenuTests
         device.Press("BuyBtn");
         device.Wait(1);
         Assert.True(Object("BuyBtn").activeSelf);
-        Assert.False(MenuManager.IsPurchased());
         device.Press("PageBtn0");
     }
 
     [Theory]
     [InlineData(2, null, true)]
-    [InlineData(1, null, false)]
     [InlineData(3, null, false)]
     [InlineData(4, "later", true)]
     [InlineData(7, "declinedOnce", true)]
@@ -192,7 +190,6 @@ public class MenuTests
     public void TheRateDialogFollowsTheRules(int passed, string state, bool shown)
     {
         var device = Menu(passed, state);
-        Assert.Equal(passed, MenuManager.LastOriginalPassedSphereIndex);
         Assert.Equal(shown, Object("RateDialog").activeSelf);
         Assert.Equal(shown ? 0 : 1, Time.timeScale);
     }

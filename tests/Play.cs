@@ -27,6 +27,13 @@ public static class Play
         return Host.LiveObjects.Where(go => go.name == name).Select(go => go.GetComponent<T>()).First(c => c != null);
     }
 
+    /// <summary>A point that the sphere's spawner spawns now.</summary>
+    public static Point Spawn(Sphere sphere)
+    {
+        sphere.spawner.Spawn();
+        return GameMaster.Instance.Points.Last();
+    }
+
     public static Point[] Points(int owner)
     {
         return GameMaster.Instance.Points.Where(p => p != null && p.Owner == owner).ToArray();

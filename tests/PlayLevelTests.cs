@@ -78,7 +78,7 @@ public class PlayLevelTests
         var device = Play.Load("level1");
         device.Wait(3);
         var mine = Play.Points(1)[0];
-        var theirs = Play.Find<Sphere>("enemy sphere").spawner.Spawn();
+        var theirs = Play.Spawn(Play.Find<Sphere>("enemy sphere"));
         mine.Start_Move(new Vector3(0, 20, 0));
         theirs.Start_Move(new Vector3(0, 20, 0));
         device.Wait(8);
@@ -124,22 +124,7 @@ public class PlayLevelTests
     }
 
     [Fact]
-    public void ASelectedSphereMovesToATapFarFromEverySphere()
-    {
-        var device = Play.Load("level1");
-        var player = Play.Find<Sphere>("player sphere");
-        Play.Tap(device, player.transform.position);
-        Assert.Equal(player, Selector.Instance.selectedSphere);
-
-        var spot = new Vector3(-25, 10, 0);
-        Play.Tap(device, spot);
-        device.Wait(4);
-
-        Assert.InRange(Vector3.Distance(player.transform.position, spot), 0f, 0.1f);
-    }
-
-    [Fact]
-    public void ASphereMoveIsRefusedNearASphereOrPastAnEnemy()
+    public void ASelectedSphereMovesToATapFarFromEverySphereButNotNearOneOrPastAnEnemy()
     {
         var device = Play.Load("level1");
         var player = Play.Find<Sphere>("player sphere");
@@ -155,6 +140,11 @@ public class PlayLevelTests
         device.Wait(1);
         Assert.Equal(start, player.transform.position);
         Assert.Equal(player, Selector.Instance.selectedSphere);
+
+        var spot = new Vector3(-25, 10, 0);
+        Play.Tap(device, spot);
+        device.Wait(4);
+        Assert.InRange(Vector3.Distance(player.transform.position, spot), 0f, 0.1f);
     }
 
     [Fact]

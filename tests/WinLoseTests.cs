@@ -18,11 +18,11 @@ public class WinLoseTests
         var enemy = Play.Find<Sphere>("enemy sphere");
         player.Level = 2;
         device.Wait(1);
-        Hit(player, enemy.spawner.Spawn(), 29);
+        Hit(player, Play.Spawn(enemy), 29);
         Assert.Equal(2, player.Level);
         Assert.Equal(1, player.Hp);
 
-        Hit(player, enemy.spawner.Spawn(), 1);
+        Hit(player, Play.Spawn(enemy), 1);
         Assert.Equal(1, player.Level);
         Assert.Equal(1, player.spawner.Owner);
         Assert.Contains("sound downgrade", Host.Events);
@@ -72,16 +72,19 @@ public class WinLoseTests
     }
 
     [Fact]
-    public void LosingTheLastOwnSphereFadesAndReloadsTheLevel()
+    public void LosingTheLastOwnSphereZoomsOutFadesAndReloadsTheLevel()
     {
         var device = Play.Load("level1");
+        for (int i = 0; i < 3; i++) device.Pinch(640, 360, 100, 400);
         device.Wait(1.5f);
         var player = Play.Find<Sphere>("player sphere");
         var enemy = Play.Find<Sphere>("enemy sphere");
-        Hit(player, enemy.spawner.Spawn(), 30);
+        Hit(player, Play.Spawn(enemy), 30);
 
         Assert.Contains("sound loose", Host.Events);
-        device.Wait(3);
+        device.Wait(1);
+        Assert.True(Camera.main.orthographicSize > 9);
+        device.Wait(2);
         Assert.True(player.GlowRenderer.color.a < 0.5f);
         device.Wait(1.5f);
         Assert.NotSame(player, Play.Find<Sphere>("player sphere"));

@@ -14,16 +14,16 @@ public class EasyJoystick : MonoBehaviour { }
 
 public class EasyTouch : MonoBehaviour
 {
-    public enum GestureType { Tap, Drag, Swipe, None, LongTap, Pinch, Twist, Cancel, Acquisition }
+    public enum GestureType { Swipe, None, LongTap, Pinch, Cancel }
 
     public delegate void GestureHandler(Gesture gesture);
 
     public static event GestureHandler On_SimpleTap, On_DoubleTap, On_LongTapStart, On_LongTap, On_LongTapEnd,
         On_SwipeStart, On_Swipe, On_SwipeEnd, On_PinchIn, On_PinchOut, On_PinchEnd, On_Cancel, On_Cancel2Fingers;
 
-    public float longTapTime = 1f;
-    public float doubleTapTime = 0.3f;
-    public float swipeDistance = 10f;
+    private const float LongTapTime = 1f;
+    private const float DoubleTapTime = 0.3f;
+    private const float SwipeDistance = 10f;
 
     private GestureType _current = GestureType.None;
     private Vector2 _start, _lastTapPosition;
@@ -73,13 +73,13 @@ public class EasyTouch : MonoBehaviour
             }
             else if (_current == GestureType.Swipe) Raise(On_Swipe, t.position, 1);
             else if (_current == GestureType.LongTap) Raise(On_LongTap, t.position, 1);
-            else if (_current == GestureType.None && Vector2.Distance(t.position, _start) > swipeDistance)
+            else if (_current == GestureType.None && Vector2.Distance(t.position, _start) > SwipeDistance)
             {
                 _current = GestureType.Swipe;
                 Raise(On_SwipeStart, _start, 1);
                 Raise(On_Swipe, t.position, 1);
             }
-            else if (_current == GestureType.None && now - _startTime > longTapTime)
+            else if (_current == GestureType.None && now - _startTime > LongTapTime)
             {
                 _current = GestureType.LongTap;
                 Raise(On_LongTapStart, t.position, 1);
@@ -99,7 +99,7 @@ public class EasyTouch : MonoBehaviour
         else if (_current == GestureType.LongTap) Raise(On_LongTapEnd, position, 1);
         else if (_current == GestureType.None)
         {
-            if (now - _lastTapTime < doubleTapTime && Vector2.Distance(position, _lastTapPosition) < swipeDistance * 2)
+            if (now - _lastTapTime < DoubleTapTime && Vector2.Distance(position, _lastTapPosition) < SwipeDistance * 2)
             {
                 _lastTapTime = float.MinValue;
                 Raise(On_DoubleTap, position, 1);

@@ -32,8 +32,8 @@ public class GoTween
     private float _elapsed;
 
     public bool autoRemoveOnComplete = true;
-    public bool isPaused { get; private set; }
-    public bool isComplete { get { return _elapsed >= _duration; } }
+    private bool _isPaused;
+    private bool IsComplete { get { return _elapsed >= _duration; } }
 
     public GoTween(object target, float duration, GoTweenConfig config)
     {
@@ -43,12 +43,12 @@ public class GoTween
     }
 
     public void addTweenProperty(PositionTweenProperty property) { _properties.Add(property); }
-    public void pause() { isPaused = true; }
+    public void pause() { _isPaused = true; }
 
     public void restart(bool skipDelay = true)
     {
         _elapsed = 0;
-        isPaused = false;
+        _isPaused = false;
         foreach (var p in _properties) p.Prepare(_target);
     }
 
@@ -56,14 +56,14 @@ public class GoTween
     internal bool Update(float dt)
     {
         if (!_target) return false;
-        if (!isPaused && !isComplete)
+        if (!_isPaused && !IsComplete)
         {
             _elapsed = Mathf.Min(_elapsed + dt, _duration);
             float t = _elapsed / _duration;
             if (_config.easeType == GoEaseType.SineInOut) t = -0.5f * ((float)System.Math.Cos(System.Math.PI * t) - 1);
             foreach (var p in _properties) p.Tick(_target, t);
         }
-        return !autoRemoveOnComplete || !isComplete;
+        return !autoRemoveOnComplete || !IsComplete;
     }
 }
 

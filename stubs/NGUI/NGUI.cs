@@ -67,23 +67,23 @@ public static class Localization
 
 public class BetterList<T> : IEnumerable<T>
 {
-    public T[] buffer = new T[8];
+    private T[] _buffer = new T[8];
     public int size;
 
     public void Add(T item)
     {
-        if (size == buffer.Length) System.Array.Resize(ref buffer, size * 2);
-        buffer[size++] = item;
+        if (size == _buffer.Length) System.Array.Resize(ref _buffer, size * 2);
+        _buffer[size++] = item;
     }
 
-    public bool Contains(T item) { return System.Array.IndexOf(buffer, item, 0, size) >= 0; }
+    public bool Contains(T item) { return System.Array.IndexOf(_buffer, item, 0, size) >= 0; }
 
     public bool Remove(T item)
     {
-        int i = System.Array.IndexOf(buffer, item, 0, size);
+        int i = System.Array.IndexOf(_buffer, item, 0, size);
         if (i < 0) return false;
-        System.Array.Copy(buffer, i + 1, buffer, i, --size - i);
-        buffer[size] = default(T);
+        System.Array.Copy(_buffer, i + 1, _buffer, i, --size - i);
+        _buffer[size] = default(T);
         return true;
     }
 
@@ -91,7 +91,7 @@ public class BetterList<T> : IEnumerable<T>
 
     public IEnumerator<T> GetEnumerator()
     {
-        for (int i = 0; i < size; i++) yield return buffer[i];
+        for (int i = 0; i < size; i++) yield return _buffer[i];
     }
 
     IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }

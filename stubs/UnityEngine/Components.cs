@@ -115,7 +115,7 @@ namespace UnityEngine
                 if (disc < 0) continue;
                 // A collider that holds the ray's origin is not hit, as in Unity.
                 float t = -b - (float)Math.Sqrt(disc);
-                if (t >= 0 && t <= maxDistance) hits.Add(new RaycastHit { collider = s, distance = t });
+                if (t >= 0 && t <= maxDistance) hits.Add(new RaycastHit { collider = s });
             }
             return hits.ToArray();
         }
@@ -210,12 +210,12 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
-        public float duration = 5;
+        private const float Duration = 5;
         private bool _playing;
         private float _started;
 
         public float time { get { return Time.time - _started; } set { _started = Time.time - value; } }
-        public bool isPlaying { get { return _playing && time < duration; } }
+        public bool isPlaying { get { return _playing && time < Duration; } }
         public void Play() { _playing = true; }
         public void Stop() { _playing = false; }
     }

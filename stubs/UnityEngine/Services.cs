@@ -8,11 +8,11 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum KeyCode { None, Space, Escape }
+    public enum KeyCode { Space, Escape }
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-    public enum RuntimePlatform { WindowsPlayer, OSXPlayer, Android, IPhonePlayer }
+    public enum RuntimePlatform { WindowsPlayer, OSXPlayer, Android }
     public enum SystemLanguage { English, Russian }
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+    public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
 
     public static class Time
     {
@@ -22,9 +22,7 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId, tapCount;
         public Vector2 position, deltaPosition;
-        public float deltaTime;
         public TouchPhase phase;
     }
 
