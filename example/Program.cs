@@ -16,6 +16,9 @@ public static class Program
         string line;
         while (!Host.QuitRequested && (line = Console.ReadLine()) != null)
             device.Run(line);
+        // A quit ends the run: what happened since the last screen, the quit among it, shows.
+        if (Host.QuitRequested)
+            foreach (var e in Host.Events) Console.WriteLine("  " + e);
         // The end of the input closes the application, which saves the PlayerPrefs.
         PlayerPrefs.Save();
     }

@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// The menu's level spheres: a touch that begins and ends on the Nth sphere loads "levelN", while
-/// no dialog holds the input. The levels past the original ones need the store's unlock item.
+/// no dialog holds the input and the game is not paused. The levels past the original ones need the store's unlock item.
 /// </summary>
 public class MenuManager : MonoBehaviour
 {
@@ -63,7 +63,7 @@ public class MenuManager : MonoBehaviour
 
         Sphere sphere = SphereAt(touch.position);
         int level = System.Array.IndexOf(LevelSpheres, sphere) + 1;
-        if (!InputEnabled || level == 0 || sphere != _touchedSphere)
+        if (!InputEnabled || Time.timeScale == 0 || level == 0 || sphere != _touchedSphere)
             return;
 
         if (level <= OriginalLevels || IsPurchased())

@@ -106,6 +106,8 @@ public class GameMenuTests
 
         Menu(device);
         TapGui(device, PauseX, PauseY);
+        device.Tap(280, 270);
+        Assert.Equal("menu", Application.loadedLevelName);
         TapGui(device, ToMenuX, ToMenuY);
         TapGui(device, AcceptX, ConfirmY);
         Assert.Contains("quit", Host.Events);
