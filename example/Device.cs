@@ -185,8 +185,14 @@ public class Device
         }
         if (Localization.language != null) s.WriteLine("  language " + Localization.language);
         foreach (var d in GUI.Drawn) s.WriteLine("  gui " + d);
+        WriteEvents(s);
+        return s.ToString();
+    }
+
+    /// <summary>Writes the sounds, music, URLs and quits recorded since the last call, and forgets them.</summary>
+    public static void WriteEvents(TextWriter s)
+    {
         foreach (var e in Host.Events) s.WriteLine("  " + e);
         Host.Events.Clear();
-        return s.ToString();
     }
 }

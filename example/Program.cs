@@ -18,7 +18,7 @@ public static class Program
             device.Run(line);
         // A quit ends the run: what happened since the last screen, the quit among it, shows.
         if (Host.QuitRequested)
-            foreach (var e in Host.Events) Console.WriteLine("  " + e);
+            Device.WriteEvents(Console.Out);
         // The end of the input closes the application, which saves the PlayerPrefs.
         PlayerPrefs.Save();
     }
