@@ -53,7 +53,8 @@ public class BreathScript : MonoBehaviour
   private void StartDown()
   {
     sizeUp = false;
-    Expander.EndSize = 1 - SizeChange;
+    // The inverse of StartUp's factor, so that each breath ends at the scale it began with.
+    Expander.EndSize = 1 / (1 + SizeChange);
     Expander.enabled = true;
     Expander.Init();
   }

@@ -123,7 +123,7 @@ public class Tutor : MonoBehaviour
             Timer = 3;
             clicks += 1;
         }
-        else if (clicks < 2)
+        else
         {
             moveDistance = 0;
             Shown = false;

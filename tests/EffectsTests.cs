@@ -74,6 +74,8 @@ public class EffectsTests
         var player = Play.Find<Sphere>("player sphere");
         var sizes = Enumerable.Range(0, 20).Select(i => { device.Wait(0.5f); return player.SphereRenderer.transform.localScale.x; }).ToArray();
         Assert.True(sizes.Max() > 1.04f && sizes.Min() < 1.01f);
+        device.Wait(60);
+        Assert.InRange(player.SphereRenderer.transform.localScale.x, 0.99f, 1.06f);
         Assert.Equal(0, player.BackRenderer.color.a, 2);
         Assert.Equal(1, player.SphereRenderer.color.a, 2);
         Assert.Null(player.SphereRenderer.GetComponent<Transperator>());

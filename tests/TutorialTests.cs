@@ -50,4 +50,21 @@ public class TutorialTests
         device.Key(KeyCode.Space);
         Assert.True(tutor.Passed);
     }
+
+    [Fact]
+    public void TheUpgradeHintReplaysUntilTheSphereLevelsUp()
+    {
+        var device = Play.Load("tutorial");
+        var tutor = Play.Find<Tutor>("Tutor");
+        var empty = tutor.EmptySphere;
+        var away = empty.transform.position + new Vector3(0, 12, 0);
+        WaitFor(device, () => tutor.Mode == TutorMode.Conquer && empty.GetPoints().Length == 30, 60);
+        Play.SelectAround(device, empty.transform.position);
+        Play.Tap(device, away);
+        WaitFor(device, () => tutor.Mode == TutorMode.Upgrade && tutor.Shown, 10);
+        Play.SelectAround(device, empty.transform.position + new Vector3(0, 6, 0));
+        Play.Tap(device, away);
+        Assert.Equal(1, empty.Level);
+        WaitFor(device, () => empty.Level == 2, 10);
+    }
 }
