@@ -19,6 +19,7 @@ public class MenuTests
         var device = new Device(new System.IO.StringWriter());
         device.Run("load menu");
         device.Step();
+        device.Step();
         return device;
     }
 

@@ -311,6 +311,7 @@ namespace Microcosmum.UI
       {
         HandleEscapeBtn();
       }
+      _dialogWasOpen = RateDialog.gameObject.activeInHierarchy || PauseDialog.gameObject.activeInHierarchy;
 
       // Gameplay scenes still handle Escape but skip the scrolling.
       if (!Utils.IsMainMenu())
@@ -342,10 +343,14 @@ namespace Microcosmum.UI
       }
     }
 
+    /// <summary>Whether a dialog was open at the end of this view's last Update.</summary>
+    private bool _dialogWasOpen;
+
     private void HandleEscapeBtn()
     {
-      // While a dialog is open, Escape is left to that dialog.
-      if (RateDialog.gameObject.activeInHierarchy || PauseDialog.gameObject.activeInHierarchy)
+      // While a dialog is open, Escape is left to that dialog, also when the dialog has already
+      // closed itself on this Escape in an earlier Update of the frame.
+      if (_dialogWasOpen || RateDialog.gameObject.activeInHierarchy || PauseDialog.gameObject.activeInHierarchy)
       {
         return;
       }
