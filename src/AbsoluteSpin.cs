@@ -27,6 +27,7 @@ public class AbsoluteSpin : MonoBehaviour
     {
 		_mTrans  = transform;
         DefaultAngle = _mTrans.eulerAngles.z;
+        Angles.z = DefaultAngle;
 	}
 
 	private void OnEnable()

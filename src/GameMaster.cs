@@ -56,7 +56,7 @@ public class GameMaster : MonoBehaviour {
         List<Sphere> list = new List<Sphere>();
 
         foreach (Sphere s in Spheres)
-            if (s.spawner.Owner == id)
+            if (s.spawner.Owner != id)
                 list.Add(s);
 
         return list.ToArray();

@@ -232,11 +232,12 @@ public class GameMenu : MonoBehaviour {
 	
 	/// <summary>
 	/// Selections are cleared on both pause and resume, so no half-made selection stays active
-	/// through the menu.
+	/// through the menu, and the menu opens without the exit confirmation.
 	/// </summary>
 	private void SetPause(bool isPaused) {
 		Selector.Instance.UnselectAllPoints();
 		Selector.Instance.UnselectSphere();
+		InSelect = false;
 		
 		Time.timeScale = isPaused ? 0 : 1;
 		InMenu = isPaused;

@@ -326,10 +326,12 @@ public class Sphere : Bouncer
     private void StartSizeDown()
     {
         transform.localScale = Vector3.one;
-        sizeMode = SizeMode.SizeDown;
         // Speed is multiplied for the shrink and divided by the same factor in StartSizeUp, which
-        // keeps the Expander speed balanced across one cycle.
-        Expander.Speed *= UpgradeSpeedUp;
+        // keeps the Expander speed balanced across one cycle; a shrink that restarts one still
+        // running keeps its speed.
+        if( sizeMode != SizeMode.SizeDown )
+            Expander.Speed *= UpgradeSpeedUp;
+        sizeMode = SizeMode.SizeDown;
         Expander.EndSize = 0.5f;
         Expander.enabled = true;
         Expander.Init();
@@ -395,7 +397,7 @@ public class Sphere : Bouncer
         spriteName += " glow";
         Sprite glow = SpritesManager.Instance.GetSprite( spriteName );
 
-        if( sp != null )
+        if( glow != null )
         {
             GlowRenderer.sprite = glow;
         }

@@ -99,7 +99,7 @@ public class TouchHandler : MonoBehaviour {
             {
                 if (mode == TMode.Zoom)
                 {
-                    ZoomIn(Time.deltaTime*Z);
+                    ZoomIn(Z);
                 }
                 else
                 {
@@ -121,7 +121,7 @@ public class TouchHandler : MonoBehaviour {
             {
                 if (mode == TMode.Zoom)
                 {
-                    ZoomOut(Time.deltaTime*Z);
+                    ZoomOut(Z);
                 }
                 else
                 {

@@ -34,6 +34,7 @@ public class PlayLevelTests
         GameMaster.Instance.MaxPointsAtScene = 5;
         device.Wait(10);
         Assert.Equal(5, Play.Points(1).Length);
+        Assert.Equal(GameMaster.Instance.Spheres.Where(s => s.spawner.Owner != 1), GameMaster.Instance.SpheresExceptID(1));
     }
 
     [Fact]
