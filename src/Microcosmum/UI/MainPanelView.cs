@@ -311,7 +311,7 @@ namespace Microcosmum.UI
       {
         HandleEscapeBtn();
       }
-      _dialogWasOpen = RateDialog.gameObject.activeInHierarchy || PauseDialog.gameObject.activeInHierarchy;
+      _dialogWasOpen = DialogOpen;
 
       // Gameplay scenes still handle Escape but skip the scrolling.
       if (!Utils.IsMainMenu())
@@ -346,11 +346,16 @@ namespace Microcosmum.UI
     /// <summary>Whether a dialog was open at the end of this view's last Update.</summary>
     private bool _dialogWasOpen;
 
+    private bool DialogOpen
+    {
+      get { return RateDialog.gameObject.activeInHierarchy || PauseDialog.gameObject.activeInHierarchy; }
+    }
+
     private void HandleEscapeBtn()
     {
       // While a dialog is open, Escape is left to that dialog, also when the dialog has already
       // closed itself on this Escape in an earlier Update of the frame.
-      if (_dialogWasOpen || RateDialog.gameObject.activeInHierarchy || PauseDialog.gameObject.activeInHierarchy)
+      if (_dialogWasOpen || DialogOpen)
       {
         return;
       }
