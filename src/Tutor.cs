@@ -257,7 +257,7 @@ public class Tutor : MonoBehaviour
 
 	void Update ()
     {
-        ProcessShit();
+        ProcessSpawning();
         // Order matters: the spawner work reads Passed from the previous frame, then CheckAction
         // may set Passed before ChangeMode reads it below.
         CheckAction();
@@ -304,7 +304,7 @@ public class Tutor : MonoBehaviour
         }
 	}
 
-    void ProcessShit()
+    void ProcessSpawning()
     {
         switch (Mode)
         {
