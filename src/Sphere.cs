@@ -29,8 +29,8 @@ public class Sphere : Bouncer
 
     private Vector3 spritesScale;
 
-    private BreathScript bs1;
-    private BreathScript bs2;
+    private BreathScript sphereBreath;
+    private BreathScript backBreath;
 
     private float _colliderUpdateTimer;
     private static readonly float ColliderUpdateDuration = 5f;
@@ -42,8 +42,8 @@ public class Sphere : Bouncer
         // The scale is captured after SetSprite and SetStats, and breathing resets to this scale.
         spritesScale = SphereRenderer.transform.localScale;
 
-        bs1 = SphereRenderer.GetComponent<BreathScript>();
-        bs2 = BackRenderer.GetComponent<BreathScript>();
+        sphereBreath = SphereRenderer.GetComponent<BreathScript>();
+        backBreath = BackRenderer.GetComponent<BreathScript>();
 
         ResizeCollider();
     }
@@ -54,16 +54,16 @@ public class Sphere : Bouncer
         switch( sizeMode )
         {
             case SizeMode.None:
-                if( bs1 != null && !bs1.enabled )
+                if( sphereBreath != null && !sphereBreath.enabled )
                 {
-                    bs1.enabled = true;
-                    bs1.StartItUp();
+                    sphereBreath.enabled = true;
+                    sphereBreath.StartItUp();
                 }
 
-                if( bs2 != null && !bs2.enabled )
+                if( backBreath != null && !backBreath.enabled )
                 {
-                    bs2.enabled = true;
-                    bs2.StartItUp();
+                    backBreath.enabled = true;
+                    backBreath.StartItUp();
                 }
                 break;
 
