@@ -91,7 +91,7 @@ public class GameMaster : MonoBehaviour {
         if (CustomEnd)
             return;
         if (!IsEnd) {
-            bool pover = false;
+            bool playerHasSphere = false;
             bool win = true;
 
             // Owner 1 is the player and 0 is neutral. Win means no other non-neutral owner holds a
@@ -99,7 +99,7 @@ public class GameMaster : MonoBehaviour {
             foreach (Sphere s in Spheres) {
                 if (s != null) {
                     if (s.spawner.Owner == 1)
-                        pover = true;
+                        playerHasSphere = true;
                     else if (s.spawner.Owner != 0)
                         win = false;
                 }
@@ -107,7 +107,7 @@ public class GameMaster : MonoBehaviour {
 
             if(win)
                 StartWin();
-            if (!pover)
+            if (!playerHasSphere)
                 StartLoose();
         }
     }
