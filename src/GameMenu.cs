@@ -39,7 +39,7 @@ public class GameMenu : MonoBehaviour {
 	protected Rect CenterUpRect;
 	protected Rect CenterDownRect;
 	protected Rect BottomLeftRect;
-	protected Rect BottommRightRect;
+	protected Rect BottomRightRect;
 	protected Rect FullscreenRect;
 	
 	protected GUIStyle style;
@@ -68,7 +68,7 @@ public class GameMenu : MonoBehaviour {
 		CenterDownRect = new Rect(Screen.width / 2f - UnitSize * 0.5f, Screen.height / 2f + UnitSize, UnitSize, UnitSize);
 		FullscreenRect = new Rect(0, 0, Screen.width, Screen.height);
 		BottomLeftRect = new Rect(Screen.width / 2f - UnitSize * 1.5f, Screen.height / 2f + UnitSize * 1.75f, UnitSize, UnitSize);
-		BottommRightRect = new Rect(Screen.width / 2f + UnitSize * 0.5f, Screen.height / 2f + UnitSize * 1.75f, UnitSize, UnitSize);
+		BottomRightRect = new Rect(Screen.width / 2f + UnitSize * 0.5f, Screen.height / 2f + UnitSize * 1.75f, UnitSize, UnitSize);
 		
 		if (Application.loadedLevelName == "menu") {
 			// The prompt is centred and never larger than its texture: at most 10.5 by 5.4 units.
@@ -165,7 +165,7 @@ public class GameMenu : MonoBehaviour {
 				if (GUI.Button(BottomLeftRect, DeclineTexture, style)) {
 					InSelect = false;
 				}
-				if (GUI.Button(BottommRightRect, AcceptTexture, style)) {
+				if (GUI.Button(BottomRightRect, AcceptTexture, style)) {
 					if (Application.loadedLevelName == "menu") {
 						Application.Quit();
 					} else {
