@@ -50,8 +50,7 @@ public class MusicPlayer : MonoBehaviour
 			// tracks; the cast throws if a non-audio asset is in the folder.
 			Object[] objects = Resources.LoadAll("Music");
 			foreach (Object obj in objects) {
-				AudioClip obja = (AudioClip)obj;
-				all_music.Add(obja);
+				all_music.Add((AudioClip)obj);
 			}
 		}
 		
@@ -59,8 +58,7 @@ public class MusicPlayer : MonoBehaviour
 			menu_music = new List<AudioClip>();
 			Object[] objects = Resources.LoadAll("Music/Menu");
 			foreach (Object obj in objects) {
-				AudioClip obja = (AudioClip)obj;
-				menu_music.Add(obja);
+				menu_music.Add((AudioClip)obj);
 			}
 		}
 		
@@ -68,8 +66,7 @@ public class MusicPlayer : MonoBehaviour
 			game_music = new List<AudioClip>();
 			Object[] objects = Resources.LoadAll("Music/Game");
 			foreach (Object obj in objects) {
-				AudioClip obja = (AudioClip)obj;
-				game_music.Add(obja);
+				game_music.Add((AudioClip)obj);
 			}
 		}
 	}
