@@ -19,8 +19,8 @@ public class SmallBackgroundManager : MonoBehaviour
     // Grid side is the floored square root, so SpawnCount 10 gives a 3 by 3 grid of 9.
     count = (int)Mathf.Sqrt(SpawnCount);
     points = new Vector2[count,count];
-    float stepX = XSize*2.0f/(float)count;
-    float stepY = YSize*2.0f/(float)count;
+    float stepX = XSize*2.0f/count;
+    float stepY = YSize*2.0f/count;
     // The jitter uses the x step on both axes.
     step = stepX;
     
