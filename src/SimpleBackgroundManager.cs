@@ -72,8 +72,8 @@ public class SimpleBackgroundManager : MonoBehaviour
 
     private void MakeInstance(Transform parent)
     {
-        int lvl = UnityEngine.Random.Range(0, Samples.Length);
-        GameObject gameObj = (GameObject)Instantiate(Samples[lvl].gameObject);
+        int sampleIndex = UnityEngine.Random.Range(0, Samples.Length);
+        GameObject gameObj = (GameObject)Instantiate(Samples[sampleIndex].gameObject);
 
         Transform objTr = gameObj.transform;
         objTr.parent = parent;
