@@ -8,14 +8,14 @@ public class TouchDebugger : MonoBehaviour
 
 	void Start () {
 	
-		t = new Texture2D(1, 1);
-		t.SetPixel(0, 0, Color.red);
-		t.Apply();
+		markerTexture = new Texture2D(1, 1);
+		markerTexture.SetPixel(0, 0, Color.red);
+		markerTexture.Apply();
 		
 		rects = new Rect[2] { new Rect(0, 0, 5, 5), new Rect(0, 0, 5, 5)};
 	}
 	
-	private Texture2D t;
+	private Texture2D markerTexture;
 	private Rect[] rects;
 	
 	void Update()
@@ -38,7 +38,7 @@ public class TouchDebugger : MonoBehaviour
 	
 	void OnGUI()
 	{
-		GUI.DrawTexture(rects[0], t);
-		GUI.DrawTexture(rects[1], t);	
+		GUI.DrawTexture(rects[0], markerTexture);
+		GUI.DrawTexture(rects[1], markerTexture);	
 	}
 }

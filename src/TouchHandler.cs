@@ -35,9 +35,9 @@ public class TouchHandler : MonoBehaviour {
         background.localScale = Vector3.one * MinZoom/MaxZoom;
         
         // This 1x1 red texture is used only by the OnGUI debug markers.
-        t = new Texture2D(1,1);
-        t.SetPixel(0,0,Color.red);
-        t.Apply();
+        markerTexture = new Texture2D(1,1);
+        markerTexture.SetPixel(0,0,Color.red);
+        markerTexture.Apply();
 
         rects = new[]
         {new Rect(),new Rect() };
@@ -56,7 +56,7 @@ public class TouchHandler : MonoBehaviour {
     }
 
 
-    Texture2D t;
+    Texture2D markerTexture;
     Rect[] rects;
     public void UpdateTouch()
     {
@@ -226,8 +226,8 @@ public class TouchHandler : MonoBehaviour {
     {
         if (DebugMode)
         {
-            GUI.DrawTexture(rects[0], t);
-            GUI.DrawTexture(rects[1], t);
+            GUI.DrawTexture(rects[0], markerTexture);
+            GUI.DrawTexture(rects[1], markerTexture);
         }
     }
 }
