@@ -83,7 +83,7 @@ public class TouchInterface : MonoBehaviour {
                 UpdateStart();
                 break;
             case TouchMode.Recognized_Zoom:
-                RecognizeZoom();
+                UpdateRecognized_Zoom();
                 break;
             case TouchMode.Recognized_Move:
                 UpdateRecognized_Move();
@@ -125,7 +125,7 @@ public class TouchInterface : MonoBehaviour {
         }
     }
 
-    void RecognizeZoom()
+    void UpdateRecognized_Zoom()
     {
         if (Input.touchCount < 2)
         {
